@@ -1,0 +1,230 @@
+using System;
+using System.Text;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Threading;
+using System.Windows.Forms;
+using Dialogs;
+using Microsoft.Win32;
+using WebFetch;
+using Gallefen.Apps.Management;
+using AppUpdate;
+using AppConfig;
+
+namespace Gallefen.Apps.Management
+{
+    public class UpdateContext
+    {
+        public string AppCode { get; set; }
+        public UpdateResponse Information { get; private set; }
+        private string appFolderName;
+        private string baseDirectory;
+        private string installDirectory;
+        private string downloadedFilePath;
+        private static UpdateContext instance;
+
+        internal string GetAppFolderName()
+        {
+            return appFolderName;
+        }
+        private void SetAppFolderName(string value)
+        {
+            appFolderName = value;
+        }
+        internal string GetBaseDirectory()
+        {
+            return baseDirectory;
+        }
+        private void SetBaseDirectory(string value)
+        {
+            baseDirectory = value;
+        }
+        internal string GetInstallDirectory()
+        {
+            return installDirectory;
+        }
+        private void SetInstallDirectory(string value)
+        {
+            installDirectory = value;
+        }
+        public bool Detect()
+        {
+            string jsonGetVersion;
+            if (string.IsNullOrEmpty(AppCode))
+            {
+                throw new ArgumentNullException(FeatureFlags.GetString(16992));
+            }
+            UpdateRequest request = new UpdateRequest { AppCode = AppCode };
+            string encString = LicenseMessageCodec.Serialize(request);
+            string requestEncrypted = LicenseMessageCodec.Encrypt(Context.Instance.initialValue, encString);
+            jsonGetVersion = new HttpHelper().PostData(Context.Instance.WebsiteAddressPrefix + FeatureFlags.GetString(17010), requestEncrypted);
+            string jsonDecrypt = LicenseMessageCodec.Decrypt(Context.Instance.initialValue, jsonGetVersion);
+            Information = LicenseMessageCodec.Deserialize<UpdateResponse>(jsonDecrypt);
+            if (Information != null && !string.IsNullOrEmpty(Information.Version))
+                return Information.Version != Context.Instance.Version;
+            else
+                return false;
+        }
+        public void Download()
+        {
+            if (Information == null || string.IsNullOrEmpty(Information.FileAddress))
+            {
+                throw new Exception(FeatureFlags.GetString(17036));
+            }
+            downloadedFilePath = GetBaseDirectory() + Path.GetFileName(Information.FileAddress);
+            if (!Directory.Exists(Path.GetDirectoryName(downloadedFilePath)))
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(downloadedFilePath));
+            }
+            System.Net.WebClient webclient = new WebClient();
+            webclient.DownloadFile(new Uri(Information.FileAddress), downloadedFilePath);
+        }
+        public void Updating()
+        {
+            if (string.IsNullOrEmpty(downloadedFilePath))
+            {
+                throw new Exception(FeatureFlags.GetString(17060));
+            }
+            string extractPath = "";
+            if (Path.GetExtension(downloadedFilePath).ToLower() == FeatureFlags.GetString(17082))
+            {
+                extractPath = GetBaseDirectory() + FeatureFlags.GetString(17094);
+                if (!Context.Instance.Extract(downloadedFilePath, extractPath))
+                {
+                    throw new Exception(FeatureFlags.GetString(17106));
+                }
+            }
+
+
+            string backPath = GetBaseDirectory() + FeatureFlags.GetString(17118);
+            if (!Directory.Exists(backPath))
+            {
+                Directory.CreateDirectory(backPath);
+            }
+            string directory;
+            string fileName;
+            string[] directories = Directory.GetDirectories(GetInstallDirectory());
+            for (int i = 0; i < directories.Length; i++)
+            {
+                directory = directories[i];
+                if (directory.ToLower() + FeatureFlags.GetString(17132) == GetAppFolderName().ToLower())
+                {
+                    continue;
+                }
+                Directory.Move(directory, backPath + Path.GetFileName(directory));
+            }
+            directories = Directory.GetFiles(GetInstallDirectory());
+            for (int i = 0; i < directories.Length; i++)
+            {
+                fileName = directories[i];
+                File.Move(fileName, backPath + Path.GetFileName(fileName));
+            }
+
+
+
+            if (extractPath != "")
+            {
+                directories = Directory.GetDirectories(extractPath);
+                for (int i = 0; i < directories.Length; i++)
+                {
+                    directory = directories[i];
+                    Directory.Move(directory, GetInstallDirectory() + Path.GetFileName(directory));
+                }
+                directories = Directory.GetFiles(extractPath);
+                for (int i = 0; i < directories.Length; i++)
+                {
+                    fileName = directories[i];
+                    File.Move(fileName, GetInstallDirectory() + Path.GetFileName(fileName));
+                }
+            }
+            else
+            {
+                File.Move(downloadedFilePath, GetInstallDirectory() + Path.GetFileName(downloadedFilePath));
+            }
+        }
+        public void Restart()
+        {
+            Application.Restart();
+
+            Process.GetCurrentProcess().Kill();
+        }
+        public void UpdateView()
+        {
+            ToastForm frm = new ToastForm();
+            Thread t = new Thread(RunUpdate);
+            t.Start(frm);
+            frm.ShowDialog();
+            t.Abort();
+        }
+        /// <summary>
+        /// Update线程方法
+        /// </summary>
+        /// <param name="state">更新窗体</param>
+        private void RunUpdate(object state)
+        {
+            ToastForm frm = (ToastForm)state;
+            try
+            {
+                while (!frm.IsLoaded)
+                {
+                    Thread.Sleep(1);
+                }
+                frm.Invoke(new Action(() =>
+                {
+                    frm.SetStatus(FeatureFlags.GetString(17628));
+                }));
+
+                if (!Detect())
+                    return;
+                bool isUpdate = false;
+                frm.Invoke(new Action(() =>
+                {
+                    if (Information.IsMustUpdate || new UpdateInfoForm(Information).ShowDialog() == DialogResult.OK)
+                    {
+                        isUpdate = true;
+                    }
+                }));
+                if (!isUpdate)
+                    return;
+                frm.Invoke(new Action(() =>
+                {
+                    frm.SetStatus(FeatureFlags.GetString(17650));
+                }));
+
+
+                Download();
+                Updating();
+                frm.Invoke(new Action(() =>
+                {
+                    Restart();
+                }));
+            }
+            catch (ThreadAbortException)
+            {
+            }
+            catch (Exception ex)
+            {
+                Logger.Instance.Write(ex);
+            }
+            finally
+            {
+                frm.Invoke(new Action(() =>
+                {
+                    frm.Close();
+                }));
+            }
+        }
+        public static UpdateContext Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new UpdateContext();
+                }
+                return UpdateContext.instance;
+            }
+        }
+    }
+}

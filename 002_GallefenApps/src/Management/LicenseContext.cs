@@ -21,6 +21,15 @@ namespace Gallefen.Apps.Management
         private int _version;
         private DateTime? _validDate;
 
+        /// <summary>
+        /// The local licence copy lies beside the exe, encrypted with the shared key.
+        /// </summary>
+        private LicenseContext()
+        {
+            _filePath = AppDomain.CurrentDomain.BaseDirectory + "license.dat";
+            _errorKey = Context.Instance.initialValue;
+        }
+
         public string MAC
         {
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -71,12 +80,12 @@ namespace Gallefen.Apps.Management
             register.IsTrial = isTrial;
 
             string jsonRegister = LicenseMessageCodec.Serialize(register);
-            string encryptUrlPara = LicenseMessageCodec.Encrypt(Context.Instance.EncryptKey, jsonRegister);
+            string encryptUrlPara = LicenseMessageCodec.Encrypt(Context.Instance.initialValue, jsonRegister);
 
-            string resReg = new WebFetch.HttpHelper().PostData(
+            string resReg = new HtmlBrowser().Post(
                             Context.Instance.WebsiteAddressPrefix + SecuritProvider.Instance.license_register_url,
                             encryptUrlPara);
-            string jsonResp = LicenseMessageCodec.Decrypt(Context.Instance.EncryptKey, resReg);
+            string jsonResp = LicenseMessageCodec.Decrypt(Context.Instance.initialValue, resReg);
             LicenseResponse response = LicenseMessageCodec.Deserialize<LicenseResponse>(jsonResp);
             // Any code other than SUCCESS becomes a LicenseException carrying the service's code
             // and description.
@@ -116,12 +125,12 @@ namespace Gallefen.Apps.Management
                 verify.License = this.License;
 
                 string jsonVerify = LicenseMessageCodec.Serialize(verify);
-                string encryptUrlPara = LicenseMessageCodec.Encrypt(Context.Instance.EncryptKey, jsonVerify);
+                string encryptUrlPara = LicenseMessageCodec.Encrypt(Context.Instance.initialValue, jsonVerify);
 
-                string resVer = new WebFetch.HttpHelper().PostData(
+                string resVer = new HtmlBrowser().Post(
                                 Context.Instance.WebsiteAddressPrefix + SecuritProvider.Instance.license_verify_url,
                                 encryptUrlPara);
-                string jsonResp = LicenseMessageCodec.Decrypt(Context.Instance.EncryptKey, resVer);
+                string jsonResp = LicenseMessageCodec.Decrypt(Context.Instance.initialValue, resVer);
                 LicenseResponse response = LicenseMessageCodec.Deserialize<LicenseResponse>(jsonResp);
                 if (response.BackCode != LicenseResponse.SUCCESS)
                 {
@@ -192,12 +201,12 @@ namespace Gallefen.Apps.Management
             unregister.License = this.License;
 
             string jsonVerify = LicenseMessageCodec.Serialize(unregister);
-            string encryptUrlPara = LicenseMessageCodec.Encrypt(Context.Instance.EncryptKey, jsonVerify);
+            string encryptUrlPara = LicenseMessageCodec.Encrypt(Context.Instance.initialValue, jsonVerify);
 
-            string resUnr = new WebFetch.HttpHelper().PostData(
+            string resUnr = new HtmlBrowser().Post(
                             Context.Instance.WebsiteAddressPrefix + SecuritProvider.Instance.license_unregister_url,
                             encryptUrlPara);
-            string jsonResp = LicenseMessageCodec.Decrypt(Context.Instance.EncryptKey, resUnr);
+            string jsonResp = LicenseMessageCodec.Decrypt(Context.Instance.initialValue, resUnr);
             LicenseResponse response = LicenseMessageCodec.Deserialize<LicenseResponse>(jsonResp);
             if (response.BackCode != LicenseResponse.SUCCESS)
             {
@@ -267,7 +276,7 @@ namespace Gallefen.Apps.Management
                 while (!frm.IsLoaded)
                     Thread.Sleep(1);
 
-                frm.Invoke(new Action(() => frm.SetMessage(SecuritProvider.Instance.license_verifying)));
+                frm.Invoke(new Action(() => frm.SetStatus(SecuritProvider.Instance.license_verifying)));
 
                 if (registerOrVerify == 0)
                     this.Verify();
@@ -284,7 +293,7 @@ namespace Gallefen.Apps.Management
                 // A LicenseException is a service refusal, so it is shown to the user without
                 // being logged. Other exceptions are logged as well.
                 if (!(ex is LicenseException))
-                    Gallefen.Apps.Management.Logger.Instance.Write(ex);
+                    Logger.Instance.Write(ex);
                 MessageBox.Show(ex.Message, SecuritProvider.Instance.license_tit, MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             }
             finally

@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows.Forms;
 using Dialogs;
 using Microsoft.Win32;
-using WebFetch;
 using Gallefen.Apps.Management;
 using AppUpdate;
 using AppConfig;
@@ -23,6 +22,17 @@ namespace Gallefen.Apps.Management
         private string installDirectory;
         private string downloadedFilePath;
         private static UpdateContext instance;
+
+        /// <summary>
+        /// Installs into the exe's folder; downloads go to the work folder inside it, which the
+        /// update leaves in place.
+        /// </summary>
+        private UpdateContext()
+        {
+            SetInstallDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            SetBaseDirectory(GetInstallDirectory() + "Update" + Path.DirectorySeparatorChar);
+            SetAppFolderName(GetBaseDirectory());
+        }
 
         internal string GetAppFolderName()
         {
@@ -58,7 +68,7 @@ namespace Gallefen.Apps.Management
             UpdateRequest request = new UpdateRequest { AppCode = AppCode };
             string encString = LicenseMessageCodec.Serialize(request);
             string requestEncrypted = LicenseMessageCodec.Encrypt(Context.Instance.initialValue, encString);
-            jsonGetVersion = new HttpHelper().PostData(Context.Instance.WebsiteAddressPrefix + FeatureFlags.GetString(17010), requestEncrypted);
+            jsonGetVersion = new HtmlBrowser().Post(Context.Instance.WebsiteAddressPrefix + FeatureFlags.GetString(17010), requestEncrypted);
             string jsonDecrypt = LicenseMessageCodec.Decrypt(Context.Instance.initialValue, jsonGetVersion);
             Information = LicenseMessageCodec.Deserialize<UpdateResponse>(jsonDecrypt);
             if (Information != null && !string.IsNullOrEmpty(Information.Version))

@@ -16,6 +16,7 @@ namespace StandIns
     {
         private readonly TcpListener _listener;
         private readonly List<StreamWriter> _clients = new List<StreamWriter>();
+        private bool _isStopped;
 
         public AuctionRelay(IPAddress address, int port)
         {
@@ -37,7 +38,17 @@ namespace StandIns
                     TcpClient client;
                     try { client = _listener.AcceptTcpClient(); }
                     catch (Exception) { return; }
-                    new Thread(() => Relay(client)) { IsBackground = true }.Start();
+                    var writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false)) { AutoFlush = true };
+                    lock (_clients)
+                    {
+                        if (_isStopped)
+                        {
+                            client.Close();
+                            return;
+                        }
+                        _clients.Add(writer);
+                    }
+                    new Thread(() => Relay(client, writer)) { IsBackground = true }.Start();
                 }
             }) { IsBackground = true }.Start();
         }
@@ -47,19 +58,17 @@ namespace StandIns
             _listener.Stop();
             lock (_clients)
             {
+                _isStopped = true;
                 foreach (var client in _clients) client.Close();
                 _clients.Clear();
             }
         }
 
-        private void Relay(TcpClient client)
+        private void Relay(TcpClient client, StreamWriter writer)
         {
-            var stream = client.GetStream();
-            var writer = new StreamWriter(stream, new UTF8Encoding(false)) { AutoFlush = true };
-            lock (_clients) _clients.Add(writer);
             try
             {
-                var reader = new StreamReader(stream, Encoding.UTF8);
+                var reader = new StreamReader(client.GetStream(), Encoding.UTF8);
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {

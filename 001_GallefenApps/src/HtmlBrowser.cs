@@ -163,8 +163,10 @@ namespace Gallefen.Apps
             req.ContentType = this.ContentType;
             req.ContentLength = buff.Length;
 
-            req.GetRequestStream().Write(buff, 0, buff.Length);
-            req.GetRequestStream().Close();
+            using (var stream = req.GetRequestStream())
+            {
+                stream.Write(buff, 0, buff.Length);
+            }
 
             var result = (string)null;
             var res = (HttpWebResponse)req.GetResponse();

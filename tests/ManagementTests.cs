@@ -1,8 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
+using AppConfig;
+using Dialogs;
 using Gallefen.Apps;
 using Gallefen.Apps.Management;
 using ICSharpCode.SharpZipLib.Zip;
@@ -37,10 +41,10 @@ namespace Tests
             _vendor.Stop();
         }
 
-        private void Release(string version)
+        private void Release(string version, bool mustUpdate = false)
         {
             File.WriteAllText(Path.Combine(Path.GetDirectoryName(_release), "106-new.zip"), "new build");
-            File.WriteAllLines(_release, new[] { "Version=" + version, "Description=fixes", "ReleaseDate=2026-12-01", "IsMustUpdate=false", "File=106-new.zip" });
+            File.WriteAllLines(_release, new[] { "Version=" + version, "Description=fixes", "ReleaseDate=2026-12-01", "IsMustUpdate=" + mustUpdate, "File=106-new.zip" });
         }
 
         [Fact]
@@ -66,10 +70,37 @@ namespace Tests
             Assert.True(update.Detect());
             Assert.Equal("fixes", update.Information.Description);
             Assert.Equal(new DateTime(2026, 12, 1), update.Information.ReleaseDate.ToLocalTime());
+            string app = Util.TempDir() + "/", work = Util.TempDir() + "/";
+            Util.SetField(typeof(UpdateContext), update, "installDirectory", app);
+            Util.SetField(typeof(UpdateContext), update, "baseDirectory", work);
+            Util.SetField(typeof(UpdateContext), update, "appFolderName", work);
             update.Download();
-            string file = update.GetBaseDirectory() + "106-new.zip";
-            Assert.Equal("new build", File.ReadAllText(file));
-            File.Delete(file);
+            Assert.Equal("new build", File.ReadAllText(work + "106-new.zip"));
+
+            // A failure partway puts back what was moved: an earlier update's backup holds a name.
+            Directory.CreateDirectory(app + "data");
+            File.WriteAllText(app + "106.exe", "old build");
+            File.WriteAllText(work + FeatureFlags.GetString(17118) + "106.exe", "older build");
+            Assert.Throws<IOException>(() => update.Updating());
+            Assert.True(Directory.Exists(app + "data"));
+            Assert.Equal("old build", File.ReadAllText(app + "106.exe"));
+        }
+
+        /// <summary>
+        /// A required update whose download fails is shown to the user, not only logged.
+        /// </summary>
+        [Fact]
+        public void UpdateViewTellsOfAFailedUpdate()
+        {
+            UpdateContext.Instance.AppCode = Program.APP_CODE;
+            Release("9.9.9.9", true);
+            File.Delete(Path.Combine(Path.GetDirectoryName(_release), "106-new.zip"));
+            var view = new Thread(() => Ui.Run(() => UpdateContext.Instance.UpdateView()));
+            view.Start();
+            Form message = null;
+            Assert.True(Ui.WaitFor(() => (message = Ui.Run(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => !(f is ToastForm)))) != null));
+            Ui.Run(() => message.Close());
+            Assert.True(view.Join(20000));
         }
 
         [Fact]

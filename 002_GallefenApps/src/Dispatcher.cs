@@ -24,6 +24,7 @@ namespace Gallefen.Apps
       // Blocks until the posted call finishes; calling this from the captured thread itself would
       // wait forever, since the post can't run.
       invokeHelper.DoneSignal.WaitOne();
+      invokeHelper.DoneSignal.Close();
       // Rethrows the delegate's own exception on the caller's thread, not the reflection wrapper.
       if (invokeHelper.Error != null) { throw invokeHelper.Error; }
       return invokeHelper.Result;

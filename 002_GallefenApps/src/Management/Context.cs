@@ -89,45 +89,47 @@ namespace Gallefen.Apps.Management
                 // as "out\x2".
                 string baseFullPath = System.IO.Path.GetFullPath(dir);
                 //读取压缩文件(zip文件)，准备解压缩
-                ZipInputStream s = new ZipInputStream(System.IO.File.OpenRead(file));
-                ZipEntry theEntry;
-                while ((theEntry = s.GetNextEntry()) != null) {
+                using (ZipInputStream s = new ZipInputStream(System.IO.File.OpenRead(file))) {
+                    ZipEntry theEntry;
+                    while ((theEntry = s.GetNextEntry()) != null) {
 
-                    string targetPath = System.IO.Path.GetFullPath(dir + theEntry.Name);
-                    // Entries whose resolved path falls outside the target directory are skipped
-                    // rather than written.
-                    if (!targetPath.StartsWith(baseFullPath, StringComparison.OrdinalIgnoreCase)) continue;
+                        string targetPath = System.IO.Path.GetFullPath(dir + theEntry.Name);
+                        // Entries whose resolved path falls outside the target directory are skipped
+                        // rather than written.
+                        if (!targetPath.StartsWith(baseFullPath, StringComparison.OrdinalIgnoreCase)) continue;
 
-                    string directoryName = System.IO.Path.GetDirectoryName(theEntry.Name);
-                    string fileName = System.IO.Path.GetFileName(theEntry.Name);
+                        string directoryName = System.IO.Path.GetDirectoryName(theEntry.Name);
+                        string fileName = System.IO.Path.GetFileName(theEntry.Name);
 
-                    // Top-level entries have an empty directory part.
-                    if (directoryName != String.Empty)
-                        System.IO.Directory.CreateDirectory(dir + directoryName);
+                        // Top-level entries have an empty directory part.
+                        if (directoryName != String.Empty)
+                            System.IO.Directory.CreateDirectory(dir + directoryName);
 
-                    // Directory entries have an empty file name and create no file.
-                    if (fileName != String.Empty) {
-                        //解压文件到指定的目录
-                        System.IO.FileStream streamWriter = System.IO.File.Create(targetPath);
+                        // Directory entries have an empty file name and create no file.
+                        if (fileName != String.Empty) {
+                            //解压文件到指定的目录
+                            using (System.IO.FileStream streamWriter = System.IO.File.Create(targetPath)) {
 
-                        int size = 2048;
-                        byte[] data = new byte[2048];
-                        while (true) {
-                            //size现在等于解压后的字节大小
-                            size = s.Read(data, 0, data.Length);
-                            if (size > 0) {
-                                //从data中，把size写入文件流中.
-                                streamWriter.Write(data, 0, size);
-                            }
-                            else {
-                                //全部写完，跳出循环.
-                                break;
+                                int size = 2048;
+                                byte[] data = new byte[2048];
+                                while (true) {
+                                    //size现在等于解压后的字节大小
+                                    size = s.Read(data, 0, data.Length);
+                                    if (size > 0) {
+                                        //从data中，把size写入文件流中.
+                                        streamWriter.Write(data, 0, size);
+                                    }
+                                    else {
+                                        //全部写完，跳出循环.
+                                        break;
+                                    }
+                                }
+                                streamWriter.Close();
                             }
                         }
-                        streamWriter.Close();
                     }
+                    s.Close();
                 }
-                s.Close();
 
                 return true;
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Text;
 using System.Diagnostics;
 using System.IO;
@@ -87,8 +88,10 @@ namespace Gallefen.Apps.Management
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(downloadedFilePath));
             }
-            System.Net.WebClient webclient = new WebClient();
-            webclient.DownloadFile(new Uri(Information.FileAddress), downloadedFilePath);
+            using (System.Net.WebClient webclient = new WebClient())
+            {
+                webclient.DownloadFile(new Uri(Information.FileAddress), downloadedFilePath);
+            }
         }
         public void Updating()
         {
@@ -114,43 +117,63 @@ namespace Gallefen.Apps.Management
             }
             string directory;
             string fileName;
-            string[] directories = Directory.GetDirectories(GetInstallDirectory());
-            for (int i = 0; i < directories.Length; i++)
+            // Every move is noted, so that a failure partway puts each one back, the last first.
+            List<string[]> moved = new List<string[]>();
+            try
             {
-                directory = directories[i];
-                if (directory.ToLower() + FeatureFlags.GetString(17132) == GetAppFolderName().ToLower())
-                {
-                    continue;
-                }
-                Directory.Move(directory, backPath + Path.GetFileName(directory));
-            }
-            directories = Directory.GetFiles(GetInstallDirectory());
-            for (int i = 0; i < directories.Length; i++)
-            {
-                fileName = directories[i];
-                File.Move(fileName, backPath + Path.GetFileName(fileName));
-            }
-
-
-
-            if (extractPath != "")
-            {
-                directories = Directory.GetDirectories(extractPath);
+                string[] directories = Directory.GetDirectories(GetInstallDirectory());
                 for (int i = 0; i < directories.Length; i++)
                 {
                     directory = directories[i];
-                    Directory.Move(directory, GetInstallDirectory() + Path.GetFileName(directory));
+                    if (directory.ToLower() + FeatureFlags.GetString(17132) == GetAppFolderName().ToLower())
+                    {
+                        continue;
+                    }
+                    Directory.Move(directory, backPath + Path.GetFileName(directory));
+                    moved.Add(new[] { directory, backPath + Path.GetFileName(directory) });
                 }
-                directories = Directory.GetFiles(extractPath);
+                directories = Directory.GetFiles(GetInstallDirectory());
                 for (int i = 0; i < directories.Length; i++)
                 {
                     fileName = directories[i];
-                    File.Move(fileName, GetInstallDirectory() + Path.GetFileName(fileName));
+                    File.Move(fileName, backPath + Path.GetFileName(fileName));
+                    moved.Add(new[] { fileName, backPath + Path.GetFileName(fileName) });
+                }
+
+
+
+                if (extractPath != "")
+                {
+                    directories = Directory.GetDirectories(extractPath);
+                    for (int i = 0; i < directories.Length; i++)
+                    {
+                        directory = directories[i];
+                        Directory.Move(directory, GetInstallDirectory() + Path.GetFileName(directory));
+                        moved.Add(new[] { directory, GetInstallDirectory() + Path.GetFileName(directory) });
+                    }
+                    directories = Directory.GetFiles(extractPath);
+                    for (int i = 0; i < directories.Length; i++)
+                    {
+                        fileName = directories[i];
+                        File.Move(fileName, GetInstallDirectory() + Path.GetFileName(fileName));
+                        moved.Add(new[] { fileName, GetInstallDirectory() + Path.GetFileName(fileName) });
+                    }
+                }
+                else
+                {
+                    File.Move(downloadedFilePath, GetInstallDirectory() + Path.GetFileName(downloadedFilePath));
                 }
             }
-            else
+            catch
             {
-                File.Move(downloadedFilePath, GetInstallDirectory() + Path.GetFileName(downloadedFilePath));
+                for (int i = moved.Count - 1; i >= 0; i--)
+                {
+                    if (Directory.Exists(moved[i][1]))
+                        Directory.Move(moved[i][1], moved[i][0]);
+                    else
+                        File.Move(moved[i][1], moved[i][0]);
+                }
+                throw;
             }
         }
         public void Restart()
@@ -174,6 +197,7 @@ namespace Gallefen.Apps.Management
         private void RunUpdate(object state)
         {
             ToastForm frm = (ToastForm)state;
+            bool isUpdate = false;
             try
             {
                 while (!frm.IsLoaded)
@@ -187,7 +211,6 @@ namespace Gallefen.Apps.Management
 
                 if (!Detect())
                     return;
-                bool isUpdate = false;
                 frm.Invoke(new Action(() =>
                 {
                     if (Information.IsMustUpdate || new UpdateInfoForm(Information).ShowDialog() == DialogResult.OK)
@@ -216,13 +239,25 @@ namespace Gallefen.Apps.Management
             catch (Exception ex)
             {
                 Logger.Instance.Write(ex);
+                if (isUpdate)
+                    frm.Invoke(new Action(() =>
+                    {
+                        MessageBox.Show(frm, "更新失败：" + ex.Message);
+                    }));
             }
             finally
             {
-                frm.Invoke(new Action(() =>
+                // The user may have closed the window already; then there is nothing left to close.
+                try
                 {
-                    frm.Close();
-                }));
+                    frm.Invoke(new Action(() =>
+                    {
+                        frm.Close();
+                    }));
+                }
+                catch (InvalidOperationException)
+                {
+                }
             }
         }
         public static UpdateContext Instance

@@ -5,7 +5,6 @@
  */
 using System;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
@@ -34,7 +33,6 @@ namespace Gallefen.Apps
         private static int WM_HOTKEY = 0x0312;
         private static Dictionary<int, Item> dict = new Dictionary<int, Item>();
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int Register(IntPtr hWnd, HotKeyModifiers fsModifiers, Keys vk, HotKeyCallback callback)
         {
             var item = new Item();
@@ -56,7 +54,6 @@ namespace Gallefen.Apps
 
             return item.Id;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Unregister(int hotkeyid)
         {
             Item item;
@@ -68,7 +65,6 @@ namespace Gallefen.Apps
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Process(Message m)
         {
             if (m.Msg == WM_HOTKEY)

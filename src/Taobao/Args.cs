@@ -9,7 +9,6 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 using System.Text;
-using System.Runtime.CompilerServices;
 namespace Gallefen.Apps.Taobao
 {
     public class Args
@@ -47,7 +46,6 @@ namespace Gallefen.Apps.Taobao
         /// this constructor before it assigns stored values, so any property absent from the file
         /// keeps the value set here. Host, Rules and ShortUrls stay null.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public Args()
         {
             Port = 6888;
@@ -59,57 +57,43 @@ namespace Gallefen.Apps.Taobao
 
         public string Host
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _host; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _host = value; }
         }
 
         public int Port
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _port; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _port = value; }
         }
 
         public string[] Rules
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _rules; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _rules = value; }
         }
 
         public string[] ShortUrls
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _shortUrls; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _shortUrls = value; }
         }
 
         public bool IsRemind
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _isRemind; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _isRemind = value; }
         }
 
         public bool IsReceive
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _isReceive; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _isReceive = value; }
         }
         
         public bool IsBuy
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _isBuy; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _isBuy = value; }
         }
 
@@ -119,9 +103,7 @@ namespace Gallefen.Apps.Taobao
         /// </summary>
         public int ReceiveTimeoutSeconds
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _receiveTimeoutSeconds; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _receiveTimeoutSeconds = value; }
         }
 
@@ -131,9 +113,7 @@ namespace Gallefen.Apps.Taobao
         /// </summary>
         public int BuySeconds
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _buySeconds; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _buySeconds = value; }
         }
 
@@ -142,7 +122,6 @@ namespace Gallefen.Apps.Taobao
         /// to match the reader in Instance. Any I/O or serialization error is caught and ignored,
         /// so the caller gets no signal of failure.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Save()
         {
             try
@@ -166,7 +145,6 @@ namespace Gallefen.Apps.Taobao
         /// </summary>
         public static Args Instance
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if (_instance == null)

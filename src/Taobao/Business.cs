@@ -13,7 +13,6 @@ using System.Threading;
 using System.Web;
 using System.Web.Script.Serialization;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Diagnostics;
 using System.Windows.Forms;
 namespace Gallefen.Apps.Taobao
@@ -65,46 +64,36 @@ namespace Gallefen.Apps.Taobao
         private Control _dispatcher;
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private Business()
         { }
 
         public bool IsBuyed
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _isBuyed; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _isBuyed = value; }
         }
 
 
         public bool IsStarted
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _ted != null; }
         }
 
         public int SendCount
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _sendCount; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set { _sendCount = value; }
         }
 
         public int ReceCount
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _receCount; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             private set { _receCount = value; }
         }
 
         public Control Dispatcher
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get { return _dispatcher; }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set { _dispatcher = value; }
         }
         
@@ -115,7 +104,6 @@ namespace Gallefen.Apps.Taobao
         /// </summary>
         public event EventHandler<EventArgs<string>> Output
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
                 EventHandler<EventArgs<string>> ie;
@@ -128,7 +116,6 @@ namespace Gallefen.Apps.Taobao
                 }
                 while ((object)e != (object)ie);
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
                 EventHandler<EventArgs<string>> ie;
@@ -148,7 +135,6 @@ namespace Gallefen.Apps.Taobao
         /// </summary>
         public event EventHandler Stopped
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
                 EventHandler ie;
@@ -161,7 +147,6 @@ namespace Gallefen.Apps.Taobao
                 }
                 while ((object)e != (object)ie);
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
                 EventHandler ie;
@@ -178,7 +163,6 @@ namespace Gallefen.Apps.Taobao
 
         public event EventHandler Started
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
                 EventHandler ie;
@@ -191,7 +175,6 @@ namespace Gallefen.Apps.Taobao
                 }
                 while ((object)e != (object)ie);
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
                 EventHandler ie;
@@ -208,7 +191,6 @@ namespace Gallefen.Apps.Taobao
 
         public event EventHandler Changed
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             add
             {
                 EventHandler ie;
@@ -221,7 +203,6 @@ namespace Gallefen.Apps.Taobao
                 }
                 while ((object)e != (object)ie);
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             remove
             {
                 EventHandler ie;
@@ -240,7 +221,6 @@ namespace Gallefen.Apps.Taobao
         /// Posts the text to the Dispatcher's thread with BeginInvoke, so the worker never waits on
         /// the UI; an event with no subscribers is skipped.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnOutput(string text)
         {
             if (_output != null)
@@ -255,7 +235,6 @@ namespace Gallefen.Apps.Taobao
         /// <summary>
         /// Same non-blocking posting pattern as OnOutput.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnStopped()
         {
             if (_stopped != null)
@@ -267,7 +246,6 @@ namespace Gallefen.Apps.Taobao
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnStarted()
         {
             if (_started != null)
@@ -279,7 +257,6 @@ namespace Gallefen.Apps.Taobao
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnChanged()
         {
             if (_changed != null)
@@ -295,7 +272,6 @@ namespace Gallefen.Apps.Taobao
         /// Does nothing while a worker exists; a new one can start only after Proc's finally block
         /// has cleared _ted.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Start()
         {
             if (_ted == null)
@@ -309,7 +285,6 @@ namespace Gallefen.Apps.Taobao
         /// Aborts the worker; Proc rethrows the ThreadAbortException from its inner catch, so the
         /// finally block still disconnects, closes the window and raises Stopped.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void Stop()
         {
             if (_ted != null)
@@ -325,7 +300,6 @@ namespace Gallefen.Apps.Taobao
         /// true and nothing is sent or counted. Proc calls this inside Dispatcher.Invoke, so it
         /// runs on the UI thread.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SendUrl(string urlString)
         {
             if (IsShortUrl(urlString))
@@ -355,7 +329,6 @@ namespace Gallefen.Apps.Taobao
         /// Two deadlines drive the loop: d1 gates both buying and reconnect attempts, d2 gates
         /// polling the window at one-second intervals.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Proc()
         {
             DateTime d1 = DateTime.Now;
@@ -464,7 +437,6 @@ namespace Gallefen.Apps.Taobao
         /// nor checked against Rules; they are only deduplicated against the shared history and
         /// queued.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         void client_Receive(object sender, DataEventArgs e)
         {
             if (!Args.Instance.IsReceive)
@@ -485,7 +457,6 @@ namespace Gallefen.Apps.Taobao
         /// Linear search over up to 3000 entries; returns true only for a new link. Adding the
         /// 3001st entry evicts the oldest, so a link seen long ago can be accepted again.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool AppendHistory(string url)
         {
             lock (_histories)
@@ -506,7 +477,6 @@ namespace Gallefen.Apps.Taobao
         /// and count it. Inserting at index 0 makes the queue last-in-first-out, so the newest link
         /// is opened first.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void AppendOrders(string url)
         {
             if (!Args.Instance.IsBuy)
@@ -524,7 +494,6 @@ namespace Gallefen.Apps.Taobao
         /// <summary>
         /// Called at each start of Proc so links left from a previous run are not opened.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void ClearOrders()
         {
             lock (_orders)
@@ -537,7 +506,6 @@ namespace Gallefen.Apps.Taobao
         /// Pops the newest item, or returns null when the queue is empty; the lock matters because
         /// client_Receive can add items at the same time.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private OrderItem GetOrderItem()
         {
             OrderItem item = null;
@@ -552,7 +520,6 @@ namespace Gallefen.Apps.Taobao
             return item;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsFilter(string urlString)
         {
             if (Args.Instance.Rules.Length != 0)
@@ -571,7 +538,6 @@ namespace Gallefen.Apps.Taobao
         /// <summary>
         /// Lowercases the link and reports whether it starts with any ShortUrls prefix.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool IsShortUrl(string urlString)
         {
             urlString = urlString.ToLower();
@@ -600,7 +566,6 @@ namespace Gallefen.Apps.Taobao
         /// </summary>
         public static Business Instance
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if (_instance == null)

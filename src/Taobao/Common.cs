@@ -6,7 +6,6 @@
  */
 using System;
 using System.Windows.Forms;
-using System.Runtime.CompilerServices;
 namespace Gallefen.Apps.Taobao
 {
     static class Common
@@ -17,41 +16,35 @@ namespace Gallefen.Apps.Taobao
         public const int DMTYPE_REMOTE_LIANZHONG = 0;
        
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ShowMsg(string message)
         {
             // Forwards with the fixed default caption for information messages.
             ShowMsg(message, "提示");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ShowMsg(string message, string caption)
         {
             MessageBox.Show(message, caption,
                 MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ShowError(string message)
         {
             ShowError(message, "错误");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ShowError(Exception error)
         {
             // Shows only the exception's Message, without its type or stack trace.
             ShowError(error.Message, "错误");
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void ShowError(string message, string caption)
         {
             MessageBox.Show(message, caption,
                 MessageBoxButtons.OK, MessageBoxIcon.Hand);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ShowWarn(string message)
         {
             return ShowWarn(message, "警告");
@@ -60,14 +53,12 @@ namespace Gallefen.Apps.Taobao
         /// <summary>
         /// Returns true only when OK is clicked; Cancel or closing the dialog gives false.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ShowWarn(string message, string caption)
         {
             return MessageBox.Show(message, caption,
                 MessageBoxButtons.OKCancel, MessageBoxIcon.Warning) == DialogResult.OK;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ShowQuestion(string message)
         {
             return ShowQuestion(message, "询问");
@@ -76,7 +67,6 @@ namespace Gallefen.Apps.Taobao
         /// <summary>
         /// Returns true only for Yes; answering No gives false.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool ShowQuestion(string message, string caption)
         {
             return MessageBox.Show(message, caption,

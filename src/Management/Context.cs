@@ -151,9 +151,9 @@ namespace Gallefen.Apps.Management
             }
 
             // Returns true only when exactly one process has this name.
-            int p = System.Diagnostics.Process.GetProcessesByName(appName).Length;
+            int count = System.Diagnostics.Process.GetProcessesByName(appName).Length;
 
-            if (p > 1) {
+            if (count > 1) {
                 return false;
             }
 

@@ -151,9 +151,9 @@ namespace Gallefen.Apps.Taobao
                 {
                     try
                     {
-                        using (StreamReader sw = new StreamReader(_path, Encoding.Default))
+                        using (StreamReader sr = new StreamReader(_path, Encoding.Default))
                         {
-                            _instance = (Args)new XmlSerializer(typeof(Args)).Deserialize(sw);
+                            _instance = (Args)new XmlSerializer(typeof(Args)).Deserialize(sr);
                         }
                     }
                     catch

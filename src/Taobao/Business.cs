@@ -31,7 +31,7 @@ namespace Gallefen.Apps.Taobao
         /// <summary>
         /// Worker running Proc; set by Start and cleared only in Proc's finally block.
         /// </summary>
-        private Thread _ted;
+        private Thread _thread;
         private AuctionClient client = null;
         /// <summary>
         /// Created on the UI thread by Proc; closed and set back to null when Proc ends.
@@ -76,7 +76,7 @@ namespace Gallefen.Apps.Taobao
 
         public bool IsStarted
         {
-            get { return _ted != null; }
+            get { return _thread != null; }
         }
 
         public int SendCount
@@ -270,14 +270,14 @@ namespace Gallefen.Apps.Taobao
 
         /// <summary>
         /// Does nothing while a worker exists; a new one can start only after Proc's finally block
-        /// has cleared _ted.
+        /// has cleared _thread.
         /// </summary>
         public void Start()
         {
-            if (_ted == null)
+            if (_thread == null)
             {
-                _ted = new Thread(new ThreadStart(Proc));
-                _ted.Start();
+                _thread = new Thread(new ThreadStart(Proc));
+                _thread.Start();
             }
         }
 
@@ -287,9 +287,9 @@ namespace Gallefen.Apps.Taobao
         /// </summary>
         public void Stop()
         {
-            if (_ted != null)
+            if (_thread != null)
             {
-                _ted.Abort();
+                _thread.Abort();
             }
         }
 
@@ -326,13 +326,13 @@ namespace Gallefen.Apps.Taobao
         }
         
         /// <summary>
-        /// Two deadlines drive the loop: d1 gates both buying and reconnect attempts, d2 gates
-        /// polling the window at one-second intervals.
+        /// Two deadlines drive the loop: buyDeadline gates both buying and reconnect attempts,
+        /// pollDeadline gates polling the window at one-second intervals.
         /// </summary>
         private void Proc()
         {
-            DateTime d1 = DateTime.Now;
-            DateTime d2 = DateTime.Now;
+            DateTime buyDeadline = DateTime.Now;
+            DateTime pollDeadline = DateTime.Now;
             try
             {
                 OnStarted();
@@ -362,27 +362,27 @@ namespace Gallefen.Apps.Taobao
                         // without being opened. Example: with ReceiveTimeoutSeconds at 120, a link
                         // queued 130 seconds ago is popped and dropped, and a later pass pops the
                         // next one.
-                        if (d1 <= DateTime.Now || IsBuyed)
+                        if (buyDeadline <= DateTime.Now || IsBuyed)
                         {
                             OrderItem item = GetOrderItem();
                             if (item != null && IsWebUrl(item.Url) && (DateTime.Now - item.Time).TotalSeconds < Args.Instance.ReceiveTimeoutSeconds)
                             {
                                 Process.Start(item.Url);
-                                // Opening a link pushes d1 forward by BuySeconds, for example 30
-                                // seconds, which also delays the reconnect check below.
-                                d1 = DateTime.Now.AddSeconds(Args.Instance.BuySeconds);
+                                // Opening a link pushes buyDeadline forward by BuySeconds, for
+                                // example 30 seconds, which also delays the reconnect check below.
+                                buyDeadline = DateTime.Now.AddSeconds(Args.Instance.BuySeconds);
                                 IsBuyed = false;
                             }
                         }
-                        // Reconnects share d1, so after a Connect call both the next attempt and
-                        // the next purchase wait 8 seconds.
-                        if (d1 <= DateTime.Now && !client.IsConnected)
+                        // Reconnects share buyDeadline, so after a Connect call both the next
+                        // attempt and the next purchase wait 8 seconds.
+                        if (buyDeadline <= DateTime.Now && !client.IsConnected)
                         {
-                            d1 = DateTime.Now.AddMilliseconds(8000);
+                            buyDeadline = DateTime.Now.AddMilliseconds(8000);
                             client.Connect();
                             OnOutput("连接拍G服务器中...");
                         }
-                        if (d2 <= DateTime.Now)
+                        if (pollDeadline <= DateTime.Now)
                         {
                             // GetLinks must run on the window's thread, so SendUrl, including the
                             // short-link resolve and the server send, runs there too.
@@ -393,7 +393,7 @@ namespace Gallefen.Apps.Taobao
                                     SendUrl(item);
                                 }
                             }));
-                            d2 = DateTime.Now.AddSeconds(1);
+                            pollDeadline = DateTime.Now.AddSeconds(1);
                         }
                     }
                     catch (ThreadAbortException)
@@ -425,8 +425,8 @@ namespace Gallefen.Apps.Taobao
                     }));
                     frmQQ = null;
                 }
-                // Clearing _ted makes IsStarted read false and lets Start launch a new worker.
-                _ted = null;
+                // Clearing _thread makes IsStarted read false and lets Start launch a new worker.
+                _thread = null;
                 this.OnStopped();
             }
         }

@@ -41,8 +41,7 @@ namespace Gallefen.Apps
             item.Hwnd = hWnd;
             item.Id = keyid++;
 
-            var b = RegisterHotKey(item.Hwnd, item.Id, fsModifiers, vk);
-            if (!b)
+            if (!RegisterHotKey(item.Hwnd, item.Id, fsModifiers, vk))
             {
                 // The counter was already advanced, so a failed call still uses up an id; callers
                 // should test the result against 0.

@@ -87,7 +87,7 @@ namespace Gallefen.Apps
             req.Method = "GET";
             req.AllowAutoRedirect = false;
 
-            var result = (string)null;
+            string result;
             var res = (HttpWebResponse)req.GetResponse();
             using (var sr = new StreamReader(res.GetResponseStream(), this.Encoding))
             {
@@ -118,7 +118,7 @@ namespace Gallefen.Apps
             var req = this.GetRequest(url);
             req.Method = "GET";
 
-            var result = (string)null;
+            string result;
             var res = (HttpWebResponse)req.GetResponse();
             using (var sr = new StreamReader(res.GetResponseStream(), this.Encoding))
             {
@@ -139,7 +139,7 @@ namespace Gallefen.Apps
         {
             // A null or empty collection becomes a null string, which the other overload sends as
             // an empty body.
-            var dataString = (string)null;
+            string dataString = null;
             if (data != null && data.Count > 0)
             {
                 dataString = this.GetSubmitData(data);
@@ -168,7 +168,7 @@ namespace Gallefen.Apps
                 stream.Write(buff, 0, buff.Length);
             }
 
-            var result = (string)null;
+            string result;
             var res = (HttpWebResponse)req.GetResponse();
             using (var sr = new StreamReader(res.GetResponseStream(), this.Encoding))
             {

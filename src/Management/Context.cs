@@ -111,7 +111,7 @@ namespace Gallefen.Apps.Management
                             using (System.IO.FileStream streamWriter = System.IO.File.Create(targetPath)) {
 
                                 int size = 2048;
-                                byte[] data = new byte[2048];
+                                byte[] data = new byte[size];
                                 while (true) {
                                     //size现在等于解压后的字节大小
                                     size = s.Read(data, 0, data.Length);

@@ -12,7 +12,7 @@ namespace Gallefen.Apps.Taobao
             {
                 Cookie = new System.Net.CookieContainer()
             };
-            var headers = (System.Collections.Specialized.NameValueCollection)null;
+            System.Collections.Specialized.NameValueCollection headers;
             client.Get(url, out headers);
 
             // With no Location header, the input URL is returned unchanged.

@@ -1,6 +1,6 @@
 /*
- * Runs startup in order: the licence check on APP_CODE decides whether anything else happens, then
- * unhandled exceptions are logged, the updater gets the code and is shown, and Form1 runs the
+ * Runs startup in order: the start-up check on APP_CODE decides whether anything else happens,
+ * then unhandled exceptions are logged, the updater gets the code and is shown, and Form1 runs the
  * message loop.
  */
 using Gallefen.Apps.Management;

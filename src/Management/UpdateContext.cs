@@ -61,16 +61,16 @@ namespace Gallefen.Apps.Management
         }
         public bool Detect()
         {
-            string jsonGetVersion;
+            string responseEncrypted;
             if (string.IsNullOrEmpty(AppCode))
             {
                 throw new ArgumentNullException(FeatureFlags.GetString(16992));
             }
             UpdateRequest request = new UpdateRequest { AppCode = AppCode };
-            string encString = LicenseMessageCodec.Serialize(request);
-            string requestEncrypted = LicenseMessageCodec.Encrypt(Context.Instance.initialValue, encString);
-            jsonGetVersion = new HtmlBrowser().Post(Context.Instance.WebsiteAddressPrefix + FeatureFlags.GetString(17010), requestEncrypted);
-            string jsonDecrypt = LicenseMessageCodec.Decrypt(Context.Instance.initialValue, jsonGetVersion);
+            string jsonRequest = LicenseMessageCodec.Serialize(request);
+            string requestEncrypted = LicenseMessageCodec.Encrypt(Context.Instance.initialValue, jsonRequest);
+            responseEncrypted = new HtmlBrowser().Post(Context.Instance.WebsiteAddressPrefix + FeatureFlags.GetString(17010), requestEncrypted);
+            string jsonDecrypt = LicenseMessageCodec.Decrypt(Context.Instance.initialValue, responseEncrypted);
             Information = LicenseMessageCodec.Deserialize<UpdateResponse>(jsonDecrypt);
             if (Information != null && !string.IsNullOrEmpty(Information.Version))
                 return Information.Version != Context.Instance.Version;
